@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using drawing = System.Drawing;
 using Button = System.Windows.Controls.Button;
 using Image = System.Windows.Controls.Image;
+using Common = Jalsafen.Client.Deployment.Application;
 
 namespace Jalsafen.Client.Deployment.Application
 {

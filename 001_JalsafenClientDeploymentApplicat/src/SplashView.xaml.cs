@@ -4,7 +4,6 @@ namespace Jalsafen.Client.Deployment.Application
     using System.Windows;
     using System.Windows.Controls;
     using System.ComponentModel;
-    using Jalsafen.Clickonce.Deployment;
     using Jalsafen.Client.Deployment.ClickOnce;
     using System.Windows.Media;
 
