@@ -1,5 +1,3 @@
-using System.Windows.Media;
-
 namespace Jalsafen.Client.Deployment.Application
 {
     /// <summary>
@@ -20,15 +18,7 @@ namespace Jalsafen.Client.Deployment.Application
             parentForm.WindowTitle = info.formTitle;
             parentForm.SwitchUserInterfacePiece(this);
 
-            // The same white label as MaintenanceView.
-            if (!string.IsNullOrEmpty(whiteLabel) && whiteLabel.ToUpper() == "ZENMEBEX")
-            {
-                ImageSource image = Utilities.Bitmap2BitmapImage(WhiteLabelResources.GetImage("BgZenmebex") as System.Drawing.Bitmap);
-                if (image != null)
-                    parentForm.Background = new ImageBrush(image);
-
-                txtAppName.Foreground = new SolidColorBrush(Colors.White);
-            }
+            Utilities.ApplyWhiteLabel(parentForm, whiteLabel, txtAppName);
         }
         #endregion Constructors
 

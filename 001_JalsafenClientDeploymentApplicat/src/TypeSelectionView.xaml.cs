@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Windows;
-using System.Windows.Media;
 
 namespace Jalsafen.Client.Deployment.Application
 {
@@ -24,16 +23,7 @@ namespace Jalsafen.Client.Deployment.Application
             parentForm.WindowTitle = title;
             parentForm.SwitchUserInterfacePiece(this);
 
-            // The same white label as MaintenanceView.
-            if (!string.IsNullOrEmpty(whiteLabel) && whiteLabel.ToUpper() == "ZENMEBEX")
-            {
-                ImageSource image = Utilities.Bitmap2BitmapImage(WhiteLabelResources.GetImage("BgZenmebex") as System.Drawing.Bitmap);
-                if (image != null)
-                    parentForm.Background = new ImageBrush(image);
-
-                txtAppName.Foreground = new SolidColorBrush(Colors.White);
-                txtDisplayName.Foreground = new SolidColorBrush(Colors.White);
-            }
+            Utilities.ApplyWhiteLabel(parentForm, whiteLabel, txtAppName, txtDisplayName);
 
             // An unattended install has nobody to choose, so it goes on at once.
             if (silentInstall)

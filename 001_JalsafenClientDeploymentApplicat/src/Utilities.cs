@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
@@ -33,6 +34,23 @@ namespace Jalsafen.Client.Deployment.Application
                 image.EndInit();
                 image.Freeze();
                 return image;
+            }
+        }
+
+        /// <summary>
+        /// The white label as MaintenanceView shows it: the BgZenmebex background, where the image
+        /// converts, and white text.
+        /// </summary>
+        internal static void ApplyWhiteLabel(Shell parentForm, string whiteLabel, params TextBlock[] texts)
+        {
+            if (!string.IsNullOrEmpty(whiteLabel) && whiteLabel.ToUpper() == "ZENMEBEX")
+            {
+                ImageSource image = Bitmap2BitmapImage(WhiteLabelResources.GetImage("BgZenmebex") as Bitmap);
+                if (image != null)
+                    parentForm.Background = new ImageBrush(image);
+
+                foreach (TextBlock text in texts)
+                    text.Foreground = new SolidColorBrush(Colors.White);
             }
         }
     }
