@@ -32,8 +32,8 @@ namespace Jalsafen.Client.Deployment.Application
             _modalEvent = modalEvent;
 
             _parentForm = parentForm;
-            // Closing the shell by any route lands in ParentForm_Closed, which sets the event so
-            // the waiting installer is never left blocked.
+            // Closing the shell by any route but Close lands in ParentForm_Closed, which sets the
+            // event so the waiting installer is never left blocked.
             _parentForm.Closed += ParentForm_Closed;
 
             // Load the UI configuration for the login screen.
@@ -158,6 +158,8 @@ namespace Jalsafen.Client.Deployment.Application
             _modalEvent.Set();
             // Disabling the view blocks further clicks once the outcome has been reported.
             this.IsEnabled = false;
+            // Unhooked first, so closing the shell here does not turn the Ok result into Cancel.
+            _parentForm.Closed -= ParentForm_Closed;
             _parentForm.Close();
         }
 

@@ -255,9 +255,19 @@ namespace Jalsafen.Client.Deployment.Application
         private bool Authenticate(string downloadErrorStr)
         {
             // The endpoint is looked up by this configuration name. The client is closed before
-            // the reply is examined.
+            // the reply is examined; when the call throws it is aborted and the exception goes on
+            // to the catch in Login.
             AuthorizationClient proxy = new AuthorizationClient("BasicHttpBinding_IAuthorization");
-            UpdateInfo info = proxy.Authenticate(txtUserID.Text.ToString(), txtPassword.PasswordText.ToString());
+            UpdateInfo info;
+            try
+            {
+                info = proxy.Authenticate(txtUserID.Text.ToString(), txtPassword.PasswordText.ToString());
+            }
+            catch
+            {
+                proxy.Abort();
+                throw;
+            }
             proxy.Close();
 
             // A reply missing either DynamicAttributes or ProductId is treated as a credential

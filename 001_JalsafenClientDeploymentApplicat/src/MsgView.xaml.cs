@@ -21,6 +21,7 @@ namespace Jalsafen.Client.Deployment.Application
         private Shell _parentForm;
         private LoginUIConfiguration m_loginUIConfig;
         private MessageBoxButtons _buttons;
+        private DispatcherTimer _closeTimer;
 
         #endregion Members
 
@@ -152,6 +153,7 @@ namespace Jalsafen.Client.Deployment.Application
             timer.Interval = TimeSpan.FromSeconds(time);
             timer.Tick += new System.EventHandler(this.TimerTick);
             timer.Start();
+            _closeTimer = timer;
         }
 
         private void TimerTick(object sender, System.EventArgs e)
@@ -171,6 +173,7 @@ namespace Jalsafen.Client.Deployment.Application
         {
             _modalResult = UserInterfaceModalResult.Cancel;
             this.IsEnabled = false;
+            _parentForm.Closed -= new System.EventHandler(ParentForm_Closed);
             _modalEvent.Set();
         }
 
@@ -183,9 +186,12 @@ namespace Jalsafen.Client.Deployment.Application
         void btnOK_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // The result is stored before the event is set, and the panel is disabled so a second
-            // click cannot overwrite it after the caller resumes.
+            // click cannot overwrite it after the caller resumes; neither can the silent-install
+            // timer nor the host window closing, as both are released here.
             _modalResult = UserInterfaceModalResult.Ok;
             this.IsEnabled = false;
+            if (_closeTimer != null) _closeTimer.Stop();
+            _parentForm.Closed -= new System.EventHandler(ParentForm_Closed);
             _modalEvent.Set();
         }
 
@@ -193,6 +199,8 @@ namespace Jalsafen.Client.Deployment.Application
         {
             _modalResult = UserInterfaceModalResult.Cancel;
             this.IsEnabled = false;
+            if (_closeTimer != null) _closeTimer.Stop();
+            _parentForm.Closed -= new System.EventHandler(ParentForm_Closed);
             _modalEvent.Set();
         }
 

@@ -92,21 +92,21 @@ namespace Jalsafen.Client.Deployment.Application
                     {
                         // The progress bar moves to row 0, bottom-aligned, above the main text in
                         // row 1.
-                        m_progressGridRow = 0;
+                        ProgressGridRow = 0;
                         progress.VerticalAlignment = VerticalAlignment.Bottom;
                     }
                     if (txtMain != null)
                     {
-                        m_txtMainGridRow = 1;
+                        TxtMainGridRow = 1;
                         txtMain.Foreground = new SolidColorBrush(Colors.White);
                     }
                     // Sub text moves to row 3, column 0 only, sharing that row with Cancel in
                     // column 1.
                     if (txtSub != null)
                     {
-                        m_txtSubGridRow = 3;
-                        m_txtSubGridColumn = 0;
-                        m_txtSubGridColumnSpan = 1;
+                        TxtSubGridRow = 3;
+                        TxtSubGridColumn = 0;
+                        TxtSubGridColumnSpan = 1;
                         txtSub.Margin = new Thickness(txtSub.Margin.Left, txtSub.Margin.Top, txtSub.Margin.Right, 1);
                         txtSub.Foreground = new SolidColorBrush(Colors.White);
                     }
@@ -121,10 +121,12 @@ namespace Jalsafen.Client.Deployment.Application
 
         /// <summary>
         /// Releases anything waiting on pieceReady when the window closes before the timer has
-        /// signalled.
+        /// signalled, and disposes the timer so it neither shows the splash again nor resets the
+        /// signal.
         /// </summary>
         void ParentForm_Closed(object sender, EventArgs e)
         {
+            splashTimer.Dispose();
             info.pieceReady.Set(); 
         }
 

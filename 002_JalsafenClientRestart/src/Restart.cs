@@ -27,10 +27,11 @@ namespace Jalsafen.Client.Restart
                 // FormatException, which leads to the error dialog.
                 if (IsProcessAlive(pid))
                 {
-                    Process process = Process.GetProcessById(int.Parse(pid));
+                    // Looked up without throwing, since the old instance may end after the check.
+                    Process process = Process.GetProcesses().FirstOrDefault(x => x.Id == int.Parse(pid));
                     // Allows the old instance five seconds to close on its own before it is ended
                     // by force, so its files are released before the deletions below.
-                    if (!process.WaitForExit(5000))
+                    if (process != null && !process.WaitForExit(5000))
                         process.Kill();
                 }
 
@@ -54,9 +55,9 @@ namespace Jalsafen.Client.Restart
                 files.Add("Renci.SshNet.dll");
                 files.Add("Jalsafen.ServerProxyLight.dll");
 
-                // Only "<name>.rename" files are deleted, looked up relative to the current
-                // working directory, not dirName.
-                DeleteFiles(".rename", files, 50);
+                // Only "<name>.rename" files are deleted, looked up in dirName, whatever the
+                // current working directory is.
+                DeleteFiles(".rename", files.Select(f => Path.Combine(dirName, f)).ToList(), 50);
 
                 Trace.WriteLine("DirectoryCopy");
 
