@@ -64,38 +64,38 @@ namespace Jalsafen.Client.Restart
                 // args[0] is the pid of the old instance; everything after it is forwarded
                 // unchanged to the installer. With no arguments, args[0] throws before this point
                 // and the error dialog is shown.
-                String[] Args = new string[args.Length - 1];
-                Array.Copy(args, 1, Args, 0, args.Length - 1);
+                String[] setupArgs = new string[args.Length - 1];
+                Array.Copy(args, 1, setupArgs, 0, args.Length - 1);
 
                 // Prepends "-DP <install folder>" so the installer gets the folder this helper
                 // runs from. Example: args {"1234","/x"} become {"-DP", dirName, "/x"}.
-                string[] array2 = new string[Args.Length + 2];
-                Args.CopyTo(array2, 2);
-                array2[0] = "-DP";
-                array2[1] = dirName;
-                Args = array2;
+                string[] prefixedArgs = new string[setupArgs.Length + 2];
+                setupArgs.CopyTo(prefixedArgs, 2);
+                prefixedArgs[0] = "-DP";
+                prefixedArgs[1] = dirName;
+                setupArgs = prefixedArgs;
                 int j = 0;
-                foreach (var item in Args)
+                foreach (var item in setupArgs)
                 {
                     // Embedded quotes are escaped as \" so that wrapping each argument in quotes
                     // below keeps its boundaries when the string is split again.
                     if (item.Contains("\""))
                     {
-                        Args[j] = item.Replace("\"", "\\\"");
+                        setupArgs[j] = item.Replace("\"", "\\\"");
                     }
                     j++;
                 }
                 // Joining with " " and adding outer quotes yields "a" "b" "c": each argument
                 // quoted, separated by single spaces.
-                string UAC = string.Join("\" \"", Args);
-                UAC = "\"" + UAC + "\"";
+                string commandLine = string.Join("\" \"", setupArgs);
+                commandLine = "\"" + commandLine + "\"";
 
-                var encargs = StringCipher.Encrypt(UAC);
-                UAC = "\"" + true.ToString() + "\" \"" + encargs + "\"";
+                var encargs = StringCipher.Encrypt(commandLine);
+                commandLine = "\"" + true.ToString() + "\" \"" + encargs + "\"";
 
                 dirName = Path.Combine(dirName, "JalsaFen setup.exe");
                 Trace.WriteLine("starting auto");
-                Process.Start(dirName, UAC);
+                Process.Start(dirName, commandLine);
                 Trace.WriteLine("started auto");
             }
             catch (Exception e)
