@@ -103,11 +103,11 @@ namespace Jalsafen.Client.Deployment.Application
             Validation.SetErrorTemplate(txtPassword, null);
             //This is added to setfocus on control. Because setting control focus to te controls
             //in the constructor not working because framework yet not completely loaded all controls. .
-            if (txtUserID.Text == null || txtUserID.Text.ToString().Length == 0)
+            if (txtUserID.Text == null || txtUserID.Text.Length == 0)
             {
                 txtUserID.txtCustomTextBox.Focus();
             }
-            else if (txtPassword.PasswordText == null || txtPassword.PasswordText.ToString().Length == 0)
+            else if (txtPassword.PasswordText == null || txtPassword.PasswordText.Length == 0)
             {
                 txtPassword.txtCustomPasswordBox.Focus();
             }
@@ -159,14 +159,14 @@ namespace Jalsafen.Client.Deployment.Application
             string downloadErrorStr = "Cannot download application due to unknown error";
 
             // Empty fields stop here without contacting any service.
-            if (txtUserID.Text == null || String.IsNullOrEmpty(txtUserID.Text.ToString()))
+            if (txtUserID.Text == null || String.IsNullOrEmpty(txtUserID.Text))
             {
                 SetValidationError(txtUserID, WatermarkTextBox.TextProperty, "User ID cannot be empty");
                 txtUserID.txtCustomTextBox.Focus();
                 return;
             }
             else if (txtPassword.PasswordText == null ||
-                    String.IsNullOrEmpty(txtPassword.PasswordText.ToString()))
+                    String.IsNullOrEmpty(txtPassword.PasswordText))
             {
                 SetValidationError(txtPassword, WatermarkTextBox.PasswordProperty, "Password cannot be empty");
                 txtPassword.txtCustomPasswordBox.Focus();
@@ -212,11 +212,11 @@ namespace Jalsafen.Client.Deployment.Application
         {
             NetworkCredential newcredentials = null;
 
-            string[] domain = txtUserID.Text.ToString().Split('@');
+            string[] domain = txtUserID.Text.Split('@');
 
             if (domain.Length >= 2)
             {
-                newcredentials = new NetworkCredential(domain[0], txtPassword.PasswordText.ToString(), domain[1]);
+                newcredentials = new NetworkCredential(domain[0], txtPassword.PasswordText, domain[1]);
             }
             else
             {
@@ -261,7 +261,7 @@ namespace Jalsafen.Client.Deployment.Application
             UpdateInfo info;
             try
             {
-                info = proxy.Authenticate(txtUserID.Text.ToString(), txtPassword.PasswordText.ToString());
+                info = proxy.Authenticate(txtUserID.Text, txtPassword.PasswordText);
             }
             catch
             {
