@@ -212,11 +212,11 @@ namespace Jalsafen.Client.Deployment.Application
         {
             NetworkCredential newcredentials = null;
 
-            string[] domain = txtUserID.Text.Split('@');
+            string[] userAndFirm = txtUserID.Text.Split('@');
 
-            if (domain.Length >= 2)
+            if (userAndFirm.Length >= 2)
             {
-                newcredentials = new NetworkCredential(domain[0], txtPassword.PasswordText, domain[1]);
+                newcredentials = new NetworkCredential(userAndFirm[0], txtPassword.PasswordText, userAndFirm[1]);
             }
             else
             {
